@@ -1,5 +1,3 @@
-using System;
-using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using BELLERO.GlobalUtilities.Utilities;
@@ -9,11 +7,6 @@ namespace BELLERO.Tests
 {
     public class CryptoProviderTests
     {
-        private static byte[] FromHex(string hex)
-        {
-            return Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
-        }
-
         [Fact]
         public void EncryptData_IsMd5OfTextFollowedByConfiguredSalt()
         {
@@ -49,11 +42,10 @@ namespace BELLERO.Tests
         }
 
         [Fact]
-        public void Md5EncryptPassword_OfKnownText_IsItsDigest()
+        public void Md5EncryptPassword_OfKnownText_IsItsDigestInHex()
         {
-            string expected = Encoding.UTF8.GetString(FromHex("900150983cd24fb0d6963f7d28e17f72"));
-
-            Assert.Equal(expected, CryptoProvider.Md5Encrypt.Md5EncryptPassword("abc"));
+            Assert.Equal("900150983cd24fb0d6963f7d28e17f72", CryptoProvider.Md5Encrypt.Md5EncryptPassword("abc"));
+            Assert.Equal("12841e4ba5e37d2fbfc78458c6714ade", CryptoProvider.Md5Encrypt.Md5EncryptPassword("pässwörd"));
         }
     }
 }

@@ -47,6 +47,7 @@ namespace BELLERO.GlobalUtilities.Utilities
                 {
                     //encryption part
                     encryptedData = RSAEncryptByte(dataToEncrypt, RSA.ExportParameters(false), false);
+                    if (encryptedData == null) return string.Empty;
 
                     //Decryption
                     decryptedData = RSADecryptByte(encryptedData, RSA.ExportParameters(true), false);
@@ -113,7 +114,7 @@ namespace BELLERO.GlobalUtilities.Utilities
         {
             public static string Md5EncryptPassword(string data)
             {
-                ASCIIEncoding enc = new ASCIIEncoding();
+                UTF8Encoding enc = new UTF8Encoding();
                 byte[] bytes;
                 bytes = enc.GetBytes(data);
 
@@ -121,7 +122,7 @@ namespace BELLERO.GlobalUtilities.Utilities
 
                 byte[] result = md5.ComputeHash(bytes);
 
-                return System.Text.Encoding.UTF8.GetString(result);
+                return System.BitConverter.ToString(result).Replace("-", string.Empty).ToLowerInvariant();
             }
         }
     }
