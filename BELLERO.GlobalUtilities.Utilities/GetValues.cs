@@ -90,8 +90,8 @@ namespace BELLERO.GlobalUtilities.Utilities
         {
             try
             {
-                string _UserAgent = HttpContext.Current.Request.ServerVariables["LOCAL_ADDR"];
-                return _UserAgent;
+                string _LocalAddress = HttpContext.Current.Request.ServerVariables["LOCAL_ADDR"];
+                return _LocalAddress;
             }
             catch (Exception ex)
             {
