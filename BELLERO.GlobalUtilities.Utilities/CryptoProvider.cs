@@ -19,11 +19,9 @@ namespace BELLERO.GlobalUtilities.Utilities
             string hashString = dataString + GetSaltValue();
 
             MD5CryptoServiceProvider MD5 = new MD5CryptoServiceProvider();
-            byte[] byteHash = null;
-
             UTF8Encoding encoder = new UTF8Encoding();
 
-            byteHash = MD5.ComputeHash(encoder.GetBytes(hashString));
+            byte[] byteHash = MD5.ComputeHash(encoder.GetBytes(hashString));
             return byteHash;
         }
 
@@ -57,9 +55,8 @@ namespace BELLERO.GlobalUtilities.Utilities
                     return encoder.GetString(encryptedData) + " / " + encoder.GetString(decryptedData);
                 }
             }
-            catch (CryptographicException e)
+            catch (CryptographicException)
             {
-                string err = e.ToString();
                 return string.Empty;
             }
         }
@@ -79,9 +76,8 @@ namespace BELLERO.GlobalUtilities.Utilities
 
                 return encryptedData;
             }
-            catch (CryptographicException e)
+            catch (CryptographicException)
             {
-                string err = e.ToString();
                 return null;
             }
 
@@ -102,9 +98,8 @@ namespace BELLERO.GlobalUtilities.Utilities
 
                 return decryptedData;
             }
-            catch (CryptographicException e)
+            catch (CryptographicException)
             {
-                string err = e.ToString();
                 return null;
             }
         }
@@ -115,8 +110,7 @@ namespace BELLERO.GlobalUtilities.Utilities
             public static string Md5EncryptPassword(string data)
             {
                 UTF8Encoding enc = new UTF8Encoding();
-                byte[] bytes;
-                bytes = enc.GetBytes(data);
+                byte[] bytes = enc.GetBytes(data);
 
                 var md5 = System.Security.Cryptography.MD5.Create();
 
